@@ -20,6 +20,8 @@ using DALRENEX.Views;
 using GeometryEngine = Esri.ArcGISRuntime.Geometry.GeometryEngine;
 using MapView = Esri.ArcGISRuntime.UI.Controls.MapView;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(DALRENEX.Views.PlatformSpecificViewElements.TurkeyMapView), typeof(DALRENEX.Droid.Views.CoordinateMapRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(DALRENEX.Views.PlatformSpecificViewElements.UnitBasedMapView), typeof(DALRENEX.Droid.Views.UnitBasedMapRenderer))]
 namespace DALRENEX.Droid.Views
 {
     /// <summary>
@@ -45,6 +47,44 @@ namespace DALRENEX.Droid.Views
         private TextView timeLabel4;
         private bool timeLogging;
         private Button continueButton;
+
+        public CoordinateMap(Context context) : base(context)
+        {
+            _context = context;
+            harvest = ConsoleFramework.CurrentHarvest;
+            start = DateTime.Now;
+
+            _myMapView = new MapView();
+            _myMapView.Map = new Esri.ArcGISRuntime.Mapping.Map(Esri.ArcGISRuntime.Mapping.Basemap.CreateTopographic());
+            _myMapView.GeoViewTapped += bb;
+
+            layout = new LinearLayout(_context);
+            layout.Orientation = Orientation.Vertical;
+            layout2 = new AbsoluteLayout(_context);
+
+            timeLabel1 = new TextView(_context);
+            timeLabel2 = new TextView(_context);
+            timeLabel3 = new TextView(_context);
+            timeLabel4 = new TextView(_context);
+            if (timeLogging)
+            {
+                layout.AddView(timeLabel1);
+                layout.AddView(timeLabel2);
+                layout.AddView(timeLabel3);
+                layout.AddView(timeLabel4);
+            }
+            timeLabel1.Text = "Start: s" + start.Second + " ms" + start.Millisecond;
+
+            layout.AddView(_myMapView);
+
+            continueButton = new Button(_context);
+            continueButton.Text = "Continue";
+            continueButton.Click += OnContinueButtonClicked;
+            layout2.AddView(continueButton);
+
+            AddView(layout);
+            AddView(layout2);
+        }
 
         /// <summary>
         /// Runs only when this view itself becomes visible, so visibility changes of child views

@@ -58,6 +58,46 @@ namespace DALRENEX.Droid.Views
         bool timeLogging = false;
         Button continueButton;
 
+        public UnitBasedMap(Context context) : base(context)
+        {
+            _context = context;
+            harvest = ConsoleFramework.CurrentHarvest;
+            start = DateTime.Now;
+
+            _myMapView = new MapView();
+            _myMapView.Map = new Map(new System.Uri(ConsoleFramework.ManagementUnitMapAddress));
+            _myMapView.GeoViewTapped += OnMapViewTapped;
+            _graphicFeatureLayer = new GraphicsOverlay();
+            AddGraphicFeatureLayer();
+
+            layout = new LinearLayout(_context);
+            layout.Orientation = Orientation.Vertical;
+            layout2 = new AbsoluteLayout(_context);
+
+            timeLabel1 = new TextView(_context);
+            timeLabel2 = new TextView(_context);
+            timeLabel3 = new TextView(_context);
+            timeLabel4 = new TextView(_context);
+            if (timeLogging)
+            {
+                layout.AddView(timeLabel1);
+                layout.AddView(timeLabel2);
+                layout.AddView(timeLabel3);
+                layout.AddView(timeLabel4);
+            }
+            timeLabel1.Text = "Start: s" + start.Second.ToString() + " ms" + start.Millisecond.ToString();
+
+            layout.AddView(_myMapView);
+
+            continueButton = new Button(_context);
+            continueButton.Text = "Continue";
+            continueButton.Click += OnContinueButtonClicked;
+            layout2.AddView(continueButton);
+
+            AddView(layout);
+            AddView(layout2);
+        }
+
         /// <summary>
         /// Android calls this for this view and for every descendant whose visibility changes, so
         /// the work below runs only when this view itself becomes visible. Because it is async
