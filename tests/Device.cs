@@ -16,8 +16,13 @@ namespace DALRENEX.Tests
     /// </summary>
     static class Device
     {
+        /// <summary>
+        /// The app runs without the test runner's synchronization context, as on the device,
+        /// where the runner would otherwise wait for the app's endless async loops.
+        /// </summary>
         public static Activity Start()
         {
+            SynchronizationContext.SetSynchronizationContext(null);
             Host.PowerOn(Path.Combine(Path.GetTempPath(), "dalrenex-tests", Guid.NewGuid().ToString("N")));
             return Relaunch();
         }

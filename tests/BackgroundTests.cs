@@ -1,0 +1,59 @@
+using System.Linq;
+using Android;
+using DALRENEX.Models;
+using DALRENEX.Services;
+using DALRENEX.Util;
+using Stubs;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DALRENEX.Tests
+{
+    public class BackgroundTests
+    {
+        static void AddPendingHarvestAndSiteVisit()
+        {
+            using (var conn = DependencyService.Get<ISQLiteEx>().GetConnection())
+            {
+                conn.Insert(new Harvest { SpeciesId = 101, Submitted = "N" });
+                conn.Insert(new SiteVisit { Submitted = "N" });
+                conn.Insert(new SiteVisit { Submitted = "Y" });
+            }
+        }
+
+        [Fact]
+        public void StartWithPendingRecordsResendsThemWithinAMinute()
+        {
+            using (var server = new HarvestServer())
+            {
+                ConsoleFramework.HarvestServerAddress = server.Address;
+                Device.Start();
+                AddPendingHarvestAndSiteVisit();
+                Assert.Equal(2, ConsoleFramework.Instance.CountBadgeTotal());
+
+                Device.Relaunch();
+
+                var notification = Host.Notifications.Posted[86567306];
+                Assert.True(Host.Notifications.Channels.ContainsKey(notification.ChannelId));
+                // The first pass sends only when its minute's wait ran past the wall clock's minute,
+                // else the second pass does.
+                Device.Until(() => server.Records.Count == 2, 130);
+                Assert.Equal(new[] { "/harvest", "/sitevisit" }, server.Records.Select(r => r.Path));
+                Device.Until(() => ConsoleFramework.Instance.CountBadgeTotal() == 0);
+            }
+        }
+
+        [Fact]
+        public void WithoutASignalRecordsStayPending()
+        {
+            Device.Start();
+            AddPendingHarvestAndSiteVisit();
+            ConsoleFramework.HarvestServerAddress = "http://localhost:1/";
+
+            SyncUtil.OfflineEntrySend().Wait();
+            SyncUtil.OfflineSiteVisitSend().Wait();
+
+            Assert.Equal(2, ConsoleFramework.Instance.CountBadgeTotal());
+        }
+    }
+}
