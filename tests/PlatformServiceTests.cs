@@ -57,6 +57,7 @@ namespace DALRENEX.Tests
             Assert.Equal("Sent.", notification.Value.ContentText);
             Assert.Equal(new[] { "Harvest saved", "" }, Host.Screen.Select(d => d.Title));
             Assert.Equal("It will be sent later.", Host.Screen[0].Message);
+            Assert.Same(activity, Host.Screen[0].Context);
         }
 
         [Fact]

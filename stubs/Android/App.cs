@@ -130,6 +130,9 @@ namespace Android.App
 
     public class AlertDialog
     {
+        AlertDialog(Context context) { Context = context; }
+
+        public Context Context { get; }
         public string Title { get; private set; }
         public string Message { get; private set; }
         public string ButtonText { get; private set; }
@@ -149,9 +152,11 @@ namespace Android.App
 
         public class Builder
         {
-            public Builder(Context context) { }
+            readonly Context context;
 
-            public AlertDialog Create() => new AlertDialog();
+            public Builder(Context context) { this.context = context; }
+
+            public AlertDialog Create() => new AlertDialog(context);
         }
     }
 }

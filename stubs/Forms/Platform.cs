@@ -5,8 +5,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms.Internals;
@@ -43,21 +41,21 @@ namespace Xamarin.Forms
         class AndroidPlatformServices : IPlatformServices
         {
             public bool IsInvokeRequired => false;
-            public OSAppTheme RequestedTheme => OSAppTheme.Light;
             public string RuntimePlatform => Device.Android;
             public void BeginInvokeOnMainThread(Action action) => action();
             public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
-            public string GetHash(string input) => GetMD5Hash(input);
-            public string GetMD5Hash(string input) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(input))).ToLowerInvariant();
-            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
-            public Color GetNamedColor(string name) => Color.Default;
-            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new System.Net.Http.HttpClient().GetStreamAsync(uri, cancellationToken);
-            public void StartTimer(TimeSpan interval, Func<bool> callback) => Task.Run(async () => { do { await Task.Delay(interval); } while (callback()); });
-            public Ticker CreateTicker() => throw new NotSupportedException("No animations without a screen");
+            public OSAppTheme RequestedTheme => OSAppTheme.Light;
+            public string GetHash(string input) => throw new NotSupportedException();
+            public string GetMD5Hash(string input) => throw new NotSupportedException();
+            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => throw new NotSupportedException();
+            public Color GetNamedColor(string name) => throw new NotSupportedException();
+            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
+            public void StartTimer(TimeSpan interval, Func<bool> callback) => throw new NotSupportedException();
+            public Ticker CreateTicker() => throw new NotSupportedException();
             public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
             public void OpenUriAction(Uri uri) => throw new NotSupportedException();
             public void QuitApplication() => throw new NotSupportedException();
-            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest();
+            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => throw new NotSupportedException();
         }
     }
 }
