@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using Acr.UserDialogs;
 using Android;
 using Android.App;
 using Android.Views;
@@ -87,12 +88,14 @@ namespace DALRENEX.Tests
             Show<CoordinateMapRenderer>(new CoordinateMapPage(), activity);
             Assert.Equal(ResourcesString.NoConnection, Host.Screen.Single().Title);
             Assert.IsType<SummaryPage>(App.NavigationPage.CurrentPage);
+            Assert.False(UserDialogs.Instance.IsLoading);
 
             activity = StartWith(new BigGameHarvest { SpeciesId = 114 });
             ConsoleFramework.ManagementUnitMapAddress = new Uri(unitMapFile + ".missing").AbsoluteUri;
             Show<UnitBasedMapRenderer>(new CoordinateMapPage(), activity);
             Device.Until(() => App.NavigationPage.CurrentPage is BigGameSurveyPage);
             Assert.Equal(ResourcesString.NoConnection, Host.Screen.Single().Title);
+            Assert.False(UserDialogs.Instance.IsLoading);
         }
 
         [Fact]

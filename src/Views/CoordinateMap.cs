@@ -150,8 +150,7 @@ namespace DALRENEX.Droid.Views
                         App.NavigationPage.Navigation.PushAsync(new BigGameSurveyPage());
                     }
 
-                    // Returning here skips HideLoading below, so the loading indicator is not
-                    // dismissed on this path.
+                    UserDialogs.Instance.HideLoading();
                     return;
                 }
 

@@ -154,6 +154,7 @@ namespace DALRENEX.Droid.Views
                     }
                     // Returning here skips layer selection, the automatic location and the
                     // first-use prompt, because the map never loaded.
+                    UserDialogs.Instance.HideLoading();
                     return;
                 }
 
