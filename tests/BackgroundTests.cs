@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Android;
 using DALRENEX.Models;
 using DALRENEX.Services;
@@ -44,14 +45,14 @@ namespace DALRENEX.Tests
         }
 
         [Fact]
-        public void WithoutASignalRecordsStayPending()
+        public async Task WithoutASignalRecordsStayPending()
         {
             Device.Start();
             AddPendingHarvestAndSiteVisit();
             ConsoleFramework.HarvestServerAddress = "http://localhost:1/";
 
-            SyncUtil.OfflineEntrySend().Wait();
-            SyncUtil.OfflineSiteVisitSend().Wait();
+            await SyncUtil.OfflineEntrySend();
+            await SyncUtil.OfflineSiteVisitSend();
 
             Assert.Equal(2, ConsoleFramework.Instance.CountBadgeTotal());
         }
