@@ -18,6 +18,10 @@ namespace DALRENEX.Droid
     {
         private int classId = 875430456;
         /// <summary>
+        /// True once this instance's resend loop runs, so a later start adds no second loop.
+        /// </summary>
+        private bool checking;
+        /// <summary>
         /// Static, so it is shared by every instance. Nonzero means setup is already done. It is
         /// reset to 0 when the service stops itself.
         /// </summary>
@@ -62,7 +66,11 @@ namespace DALRENEX.Droid
 
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
-            CheckAvailable();
+            if (!checking)
+            {
+                checking = true;
+                CheckAvailable();
+            }
             // NotSticky means the system does not recreate the service after killing it until it
             // is started again.
             return StartCommandResult.NotSticky;
@@ -72,7 +80,7 @@ namespace DALRENEX.Droid
         private static DateTime lastSyncTime;
 
         /// <summary>
-        /// Each pass waits 60 s and calls StopSelf when the badge total is 0 or less. It sends
+        /// Each pass waits 60 s and ends with StopSelf when the badge total is 0 or less. It sends
         /// again once more than a minute has passed since the last sync.
         /// </summary>
         private async void CheckAvailable()
@@ -86,7 +94,7 @@ namespace DALRENEX.Droid
                 {
                     classID = 0;
                     StopSelf();
-
+                    break;
                 }
                 // Harvests are sent before site visits. lastSyncTime moves on only after both
                 // sends complete.

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Android;
 using DALRENEX.Models;
@@ -41,6 +42,15 @@ namespace DALRENEX.Tests
                 Device.Until(() => server.Records.Count == 2, 130);
                 Assert.Equal(new[] { "/harvest", "/sitevisit" }, server.Records.Select(r => r.Path));
                 Device.Until(() => ConsoleFramework.Instance.CountBadgeTotal() == 0);
+
+                // With nothing pending it stops itself at its next pass and sends nothing more.
+                Device.Until(() => Host.RunningServices.Count == 0, 70);
+                using (var conn = DependencyService.Get<ISQLiteEx>().GetConnection())
+                {
+                    conn.Insert(new SiteVisit { Submitted = "N" });
+                }
+                Thread.Sleep(125000);
+                Assert.Equal(new[] { "/harvest", "/sitevisit" }, server.Records.Select(r => r.Path));
             }
         }
 
