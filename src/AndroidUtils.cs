@@ -1,6 +1,7 @@
 using Android.App;
 using Android.Content;
 using Android.Media;
+using Android.OS;
 using Android.Runtime;
 using Android.Util;
 using Plugin.CurrentActivity;
@@ -26,6 +27,7 @@ namespace DALRENEX.Droid
             Notification.Builder builder = new Notification.Builder(context)
                 .SetContentTitle(contentTitle)
                 .SetContentText(contentText)
+                .SetSmallIcon(2131165327)
                 .SetDefaults(NotificationDefaults.Sound |
                     NotificationDefaults.Vibrate)
                 .SetSound(RingtoneManager.GetDefaultUri(
@@ -34,6 +36,15 @@ namespace DALRENEX.Droid
             NotificationManager notificationManager =
                 (NotificationManager)context.GetSystemService(
                     Context.NotificationService);
+
+            // From Android 8.0 (API 26) a notification that names no existing channel is dropped.
+            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.O)
+            {
+                string NOTIFICATION_CHANNEL_ID = "hunt_harvest_notification";
+                notificationManager.CreateNotificationChannel(new NotificationChannel(NOTIFICATION_CHANNEL_ID,
+                    "Hunt Harvest", NotificationImportance.Default));
+                builder.SetChannelId(NOTIFICATION_CHANNEL_ID);
+            }
 
             notificationManager.Notify(REQUEST_CODE, builder.Build());
 

@@ -35,7 +35,7 @@ namespace DALRENEX.Tests
             Device.Until(() => Host.StartedActivities.Count == 1);
             Assert.Equal(new byte[] { 3 }, File.ReadAllBytes(Path.Combine(pictures, "image2.png")));
             Assert.Equal(new[] { provider + "image1.png", provider + "image2.png" }, SharedUris(Host.StartedActivities[0]));
-            Assert.Equal(ActivityFlags.NewTask, Host.StartedActivities[0].Flags);
+            Assert.Equal(ActivityFlags.ClearTop | ActivityFlags.NewTask, Host.StartedActivities[0].Flags);
 
             share.Show(new byte[] { 4 });
             Device.Until(() => Host.StartedActivities.Count == 2);

@@ -108,7 +108,7 @@ namespace DALRENEX.Droid.Data
             shareIntent.SetFlags(ActivityFlags.ClearTop);
             // NewTask is needed because this starts an activity from the application context, not
             // from an activity.
-            shareIntent.SetFlags(ActivityFlags.NewTask);
+            shareIntent.AddFlags(ActivityFlags.NewTask);
             
             _context.StartActivity(shareIntent);
         }
@@ -148,7 +148,7 @@ namespace DALRENEX.Droid.Data
 
                 Intent shareIntent = Intent.CreateChooser(intent, "Share with...");
                 shareIntent.SetFlags(ActivityFlags.ClearTop);
-                shareIntent.SetFlags(ActivityFlags.NewTask);
+                shareIntent.AddFlags(ActivityFlags.NewTask);
 
                 _context.StartActivity(shareIntent);
         }

@@ -97,6 +97,8 @@ namespace Android.App
             public Builder SetContentText(string text) { notification.ContentText = text; return this; }
             public Builder SetDefaults(NotificationDefaults defaults) { notification.Defaults = defaults; return this; }
             public Builder SetSound(Android.Net.Uri sound) { notification.Sound = sound; return this; }
+            public Builder SetSmallIcon(int icon) { notification.SmallIcon = icon; return this; }
+            public Builder SetChannelId(string channelId) { notification.ChannelId = channelId; return this; }
             public Notification Build() => notification;
         }
     }
@@ -116,14 +118,28 @@ namespace Android.App
     }
 
     /// <summary>
-    /// Keeps the posted notifications by id; posting under an id replaces the one before.
+    /// Keeps the posted notifications by id; posting under an id replaces the one before. As on
+    /// the device, one without a small icon is refused, and from Android 8.0 one without an
+    /// existing channel is dropped.
     /// </summary>
     public class NotificationManager
     {
         public Dictionary<int, Notification> Posted { get; } = new Dictionary<int, Notification>();
         public Dictionary<string, NotificationChannel> Channels { get; } = new Dictionary<string, NotificationChannel>();
 
-        public void Notify(int id, Notification notification) => Posted[id] = notification;
+        public void Notify(int id, Notification notification)
+        {
+            if (notification.SmallIcon == 0)
+            {
+                throw new ArgumentException("Invalid notification (no valid small icon): " + notification.ContentTitle);
+            }
+            if (Host.SdkLevel >= (int)Android.OS.BuildVersionCodes.O && (notification.ChannelId == null || !Channels.ContainsKey(notification.ChannelId)))
+            {
+                Android.Util.Log.Error("NotificationService", "No Channel found for notification " + id);
+                return;
+            }
+            Posted[id] = notification;
+        }
 
         public void CreateNotificationChannel(NotificationChannel channel) => Channels[channel.Id] = channel;
     }
