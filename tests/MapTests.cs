@@ -119,6 +119,10 @@ namespace DALRENEX.Tests
 
             Assert.Equal("8", harvest.ManagementUnit);
             Assert.IsType<BigGameSurveyPage>(App.NavigationPage.CurrentPage);
+
+            mapView.Tap(outside);
+            Device.Find<Button>(map).PerformClick();
+            Assert.Null(harvest.ManagementUnit);
         }
 
         [Fact]

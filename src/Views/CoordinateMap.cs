@@ -196,9 +196,7 @@ namespace DALRENEX.Droid.Views
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
         {
             int specWidth = MeasureSpec.MakeMeasureSpec(r - l, MeasureSpecMode.Exactly);
-            // The height subtracts t twice, so a child's measured height is less than its laid-out
-            // height whenever t is above zero.
-            int specHeight = MeasureSpec.MakeMeasureSpec((b - t) - t, MeasureSpecMode.Exactly);
+            int specHeight = MeasureSpec.MakeMeasureSpec(b - t, MeasureSpecMode.Exactly);
             layout.Measure(specWidth, specHeight);
             layout.Layout(0, 0, r - l, b - t);
             layout2.Measure(specWidth, specHeight);

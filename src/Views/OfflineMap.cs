@@ -271,9 +271,7 @@ namespace DALRENEX.Droid.Views
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
         {
             int widthSpec = MeasureSpec.MakeMeasureSpec(r - l, MeasureSpecMode.Exactly);
-            // The measured height subtracts t twice while the layout still uses b - t; for a
-            // control at t = 0 the two are equal.
-            int heightSpec = MeasureSpec.MakeMeasureSpec(b - t - t, MeasureSpecMode.Exactly);
+            int heightSpec = MeasureSpec.MakeMeasureSpec(b - t, MeasureSpecMode.Exactly);
 
             layout.Measure(widthSpec, heightSpec);
             layout.Layout(0, 0, r - l, b - t);

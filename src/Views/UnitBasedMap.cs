@@ -472,14 +472,13 @@ namespace DALRENEX.Droid.Views
         }
 
         /// <summary>
-        /// Both layouts fill the full view. Their measured height is the view height minus twice
-        /// the top offset, which matters only when t is non-zero.
+        /// Both layouts fill the full view.
         /// </summary>
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
         {
 			int width = MeasureSpec.MakeMeasureSpec(r - l,
 							  MeasureSpecMode.Exactly);
-			int heigth = MeasureSpec.MakeMeasureSpec(b - t - t,
+			int heigth = MeasureSpec.MakeMeasureSpec(b - t,
 							  MeasureSpecMode.Exactly);
 
 			this.layout.Measure(width, heigth);
@@ -641,6 +640,8 @@ namespace DALRENEX.Droid.Views
             //First, see if the map in question contains.
 
             string inShadedArea = "This is NOT in the shaded region.";
+            // A tap outside every unit leaves no unit chosen, not the one of an earlier tap.
+            managementUnit = null;
             // Holds every unit, because of the "1=1" selection above. Each one is tested for the
             // tap point.
             var selectedFeaturesTask = await ((_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection.Tables[0] as FeatureCollectionTable).FeatureLayer.GetSelectedFeaturesAsync();
