@@ -20,7 +20,7 @@ namespace DALRENEX.Droid
         {
             base.OnLayout(changed, l, t, r, b);
 
-            Toolbar toolbar = FindViewById<Toolbar>(2131230964);
+            Toolbar toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
 
             // These checks skip layouts that have no toolbar or no navigation icon.
             if (toolbar != null && toolbar.NavigationIcon != null)
