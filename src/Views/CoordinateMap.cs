@@ -56,7 +56,7 @@ namespace DALRENEX.Droid.Views
 
             _myMapView = new MapView();
             _myMapView.Map = new Esri.ArcGISRuntime.Mapping.Map(Esri.ArcGISRuntime.Mapping.Basemap.CreateTopographic());
-            _myMapView.GeoViewTapped += bb;
+            _myMapView.GeoViewTapped += OnMapViewTapped;
 
             layout = new LinearLayout(_context);
             layout.Orientation = Orientation.Vertical;
@@ -268,7 +268,7 @@ namespace DALRENEX.Droid.Views
         /// <summary>
         /// Passes only the tapped map location on to the tap handler.
         /// </summary>
-        private void bb(System.Object sender, Esri.ArcGISRuntime.UI.Controls.GeoViewInputEventArgs args)
+        private void OnMapViewTapped(System.Object sender, Esri.ArcGISRuntime.UI.Controls.GeoViewInputEventArgs args)
         {
             MyMapView_GeoViewTapped(args.Location);
         }
@@ -276,24 +276,22 @@ namespace DALRENEX.Droid.Views
         {
             // Screen taps arrive in the map's own spatial reference; projecting to WGS84 gives
             // latitude and longitude in degrees for display and storage.
-            Esri.ArcGISRuntime.Geometry.Geometry projectedLocation = GeometryEngine.Project(mapLocation, SpatialReferences.Wgs84);
-
-            _projectedLocation = (MapPoint)projectedLocation;
+            _projectedLocation = (MapPoint)GeometryEngine.Project(mapLocation, SpatialReferences.Wgs84);
             // F3 shows three decimal places. For example, 38.12345 is shown as 38.123, while the
             // full value is kept in _projectedLocation.
             string message = String.Format(CoordinateMapPage.GetLatText() + " {0:F3} " + CoordinateMapPage.GetLongText() + "{1:F3}", _projectedLocation.Y, _projectedLocation.X);
             Console.WriteLine("my map : " + _myMapView.Map.ToJson());
-            Esri.ArcGISRuntime.UI.CalloutDefinition def = new Esri.ArcGISRuntime.UI.CalloutDefinition(CoordinateMapPage.GetHarvestLocationText(), message);
+            Esri.ArcGISRuntime.UI.CalloutDefinition callout = new Esri.ArcGISRuntime.UI.CalloutDefinition(CoordinateMapPage.GetHarvestLocationText(), message);
 
 
-            Esri.ArcGISRuntime.UI.CalloutStyle stle = new Esri.ArcGISRuntime.UI.CalloutStyle();
-            stle.BorderColor = System.Drawing.Color.Black;
-            stle.BorderWidth = 0.33;
-            _myMapView.CalloutStyle = stle;
+            Esri.ArcGISRuntime.UI.CalloutStyle calloutStyle = new Esri.ArcGISRuntime.UI.CalloutStyle();
+            calloutStyle.BorderColor = System.Drawing.Color.Black;
+            calloutStyle.BorderWidth = 0.33;
+            _myMapView.CalloutStyle = calloutStyle;
 
             // The callout is anchored at the unprojected tap point, because the map view places it
             // in the map's own reference.
-            _myMapView.ShowCalloutAt(mapLocation, def);
+            _myMapView.ShowCalloutAt(mapLocation, callout);
         }
     }
 
