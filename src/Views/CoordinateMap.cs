@@ -322,7 +322,7 @@ namespace DALRENEX.Droid.Views
     public class UnitBasedMapRenderer : Xamarin.Forms.Platform.Android.ViewRenderer<DALRENEX.Views.PlatformSpecificViewElements.UnitBasedMapView, UnitBasedMap>
     {
         private Context _context;
-        private UnitBasedMap turkeyMap;
+        private UnitBasedMap unitBasedMap;
 
         public UnitBasedMapRenderer(Context context) : base(context)
         {
@@ -335,9 +335,9 @@ namespace DALRENEX.Droid.Views
 
             if (Control == null)
             {
-                turkeyMap = new UnitBasedMap(Context);
+                unitBasedMap = new UnitBasedMap(Context);
 
-                SetNativeControl(turkeyMap);
+                SetNativeControl(unitBasedMap);
             }
         }
     }

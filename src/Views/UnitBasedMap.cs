@@ -191,8 +191,8 @@ namespace DALRENEX.Droid.Views
                         operationalLayerId = "WhitetailDeerMU_shapefile_7694";
                         // Each layer is expected to be a FeatureCollectionLayer whose first table
                         // holds the unit polygons. Any other layer type makes the "as" cast null.
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
 
                         _myMapView.Map.OperationalLayers.Remove(_myMapView.Map.OperationalLayers["PronghornMU_shapefile_5947"]);
@@ -201,8 +201,8 @@ namespace DALRENEX.Droid.Views
                     else if (harvest.SpeciesId.Equals(114L))
                     {
                         operationalLayerId = "PronghornMU_shapefile_5947";
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
 
                         _myMapView.Map.OperationalLayers.Remove(_myMapView.Map.OperationalLayers["WhitetailDeerMU_shapefile_7694"]);
@@ -211,8 +211,8 @@ namespace DALRENEX.Droid.Views
                     else if (harvest.SpeciesId.Equals(110L))
                     {
                         operationalLayerId = "MuleDeerMU_shapefile_7262";
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
 
                         _myMapView.Map.OperationalLayers.Remove(_myMapView.Map.OperationalLayers["PronghornMU_shapefile_5947"]);
@@ -226,22 +226,22 @@ namespace DALRENEX.Droid.Views
                     if (harvest.SpeciesId.Equals(101L))
                     {
                         operationalLayerId = "Whitetail_Deer MU_20180906_shapefile_2728";
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
                     }
                     else if (harvest.SpeciesId.Equals(114L))
                     {
                         operationalLayerId = "PronghornMU_shapefile_9826";
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
                     }
                     else if (harvest.SpeciesId.Equals(110L))
                     {
                         operationalLayerId = "MuleDeerMU_shapefile_6319";
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
                     }
                 }
@@ -332,7 +332,7 @@ namespace DALRENEX.Droid.Views
 
                 // The county point is already WGS84, so this projection only gives a Geometry to
                 // reproject per feature below.
-                Esri.ArcGISRuntime.Geometry.Geometry myGeometry = Esri.ArcGISRuntime.Geometry.GeometryEngine.Project((Esri.ArcGISRuntime.Geometry.Geometry)center, Esri.ArcGISRuntime.Geometry.SpatialReferences.Wgs84);
+                Esri.ArcGISRuntime.Geometry.Geometry myGeometry = Esri.ArcGISRuntime.Geometry.GeometryEngine.Project(center, Esri.ArcGISRuntime.Geometry.SpatialReferences.Wgs84);
                 // Setting _projectedLocation also lets the Continue button proceed without a tap.
                 _projectedLocation = myGeometry as MapPoint;
 
@@ -352,8 +352,8 @@ namespace DALRENEX.Droid.Views
                 if (harvest.SpeciesId == 101)
                     {
                         operationalLayerId = "WhitetailDeerMU_shapefile_7694";
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
 
 
@@ -363,8 +363,8 @@ namespace DALRENEX.Droid.Views
                 else if (harvest.SpeciesId == 114)
                 {
                         operationalLayerId = "PronghornMU_shapefile_5947";
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
 
                     _myMapView.Map.OperationalLayers.Remove(_myMapView.Map.OperationalLayers["WhitetailDeerMU_shapefile_7694"]);
@@ -374,8 +374,8 @@ namespace DALRENEX.Droid.Views
                 else if (harvest.SpeciesId == 110)
                 {
                         operationalLayerId = "MuleDeerMU_shapefile_7262";
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
 
                     _myMapView.Map.OperationalLayers.Remove(_myMapView.Map.OperationalLayers["PronghornMU_shapefile_5947"]);
@@ -388,54 +388,47 @@ namespace DALRENEX.Droid.Views
                     if (harvest.SpeciesId == 101)
                     {
                         operationalLayerId = "Whitetail_Deer MU_20180906_shapefile_2728";
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
                     }
                     else if (harvest.SpeciesId == 114)
                     {
                         operationalLayerId = "PronghornMU_shapefile_9826";
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
                     }
                     else if (harvest.SpeciesId == 110)
                     {
                         operationalLayerId = "MuleDeerMU_shapefile_6319";
-                        var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                        var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                        var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                        var featureTable = featureCollection.Tables[0];
                         await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
                     }
                 }
                 // Reads back the "select all" selection from the chosen layer. This needs
                 // operationalLayerId to have been set above; an empty id fails the lookup.
-                var selectedFeaturesTask = await ((_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection.Tables[0] as FeatureCollectionTable).FeatureLayer.GetSelectedFeaturesAsync();
-                var _selectedFeatures = selectedFeaturesTask.GetEnumerator();
+                var selectedFeatures = await (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection.Tables[0].FeatureLayer.GetSelectedFeaturesAsync();
                 string inShadedArea = "This is NOT in the shaded region.";
-                int featureCount = 0;
-                Esri.ArcGISRuntime.Symbology.SimpleLineSymbol lineSymbol = new Esri.ArcGISRuntime.Symbology.SimpleLineSymbol(Esri.ArcGISRuntime.Symbology.SimpleLineSymbolStyle.Solid, System.Drawing.Color.Red, 1);
-                Esri.ArcGISRuntime.Symbology.SimpleFillSymbol lineSymbol2 = new Esri.ArcGISRuntime.Symbology.SimpleFillSymbol(Esri.ArcGISRuntime.Symbology.SimpleFillSymbolStyle.Solid, System.Drawing.Color.Gray, lineSymbol);
-                foreach (Esri.ArcGISRuntime.Data.Feature feat2 in selectedFeaturesTask)
+                foreach (Esri.ArcGISRuntime.Data.Feature feature in selectedFeatures)
                 {
 
                     // The point is reprojected into each feature's spatial reference, because
                     // Contains compares coordinates in one reference system.
-                    myGeometry = Esri.ArcGISRuntime.Geometry.GeometryEngine.Project((Esri.ArcGISRuntime.Geometry.Geometry)myGeometry, feat2.Geometry.SpatialReference);
-                    if (Esri.ArcGISRuntime.Geometry.GeometryEngine.Contains(feat2.Geometry, myGeometry))
+                    myGeometry = Esri.ArcGISRuntime.Geometry.GeometryEngine.Project(myGeometry, feature.Geometry.SpatialReference);
+                    if (Esri.ArcGISRuntime.Geometry.GeometryEngine.Contains(feature.Geometry, myGeometry))
                     {
                         //It does contain.
-                        Console.WriteLine("Inside this feature: Name is " + feat2.Attributes["UnitNumber"]?.ToString());
+                        Console.WriteLine("Inside this feature: Name is " + feature.Attributes["UnitNumber"]?.ToString());
                         inShadedArea = "";
-                        inShadedArea += "Management Unit " + (feat2.GetAttributeValue("UnitNumber")).ToString();
-                        managementUnit = (feat2.GetAttributeValue("UnitNumber")).ToString();
-
-                        Esri.ArcGISRuntime.Geometry.Geometry geo3 = feat2.Geometry as Esri.ArcGISRuntime.Geometry.Geometry;
+                        inShadedArea += "Management Unit " + (feature.GetAttributeValue("UnitNumber")).ToString();
+                        managementUnit = (feature.GetAttributeValue("UnitNumber")).ToString();
 
                         // Stops at the first containing unit. If none contains the point,
                         // managementUnit keeps any earlier value, which may be null.
                         break;
                     }
-                    featureCount++;
                 }
 
                 //continue as usual for non-TalkBack
@@ -476,15 +469,15 @@ namespace DALRENEX.Droid.Views
         /// </summary>
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
         {
-			int width = MeasureSpec.MakeMeasureSpec(r - l,
+			int widthSpec = MeasureSpec.MakeMeasureSpec(r - l,
 							  MeasureSpecMode.Exactly);
-			int heigth = MeasureSpec.MakeMeasureSpec(b - t,
+			int heightSpec = MeasureSpec.MakeMeasureSpec(b - t,
 							  MeasureSpecMode.Exactly);
 
-			this.layout.Measure(width, heigth);
+			this.layout.Measure(widthSpec, heightSpec);
 			this.layout.Layout(0, 0, r - l, b - t);
 
-            this.layout2.Measure(width, heigth);
+            this.layout2.Measure(widthSpec, heightSpec);
             this.layout2.Layout(0, 0, r - l, b - t);
 
             // The button sits 198 px above the bottom and is 60 px narrower than the view. For
@@ -553,7 +546,7 @@ namespace DALRENEX.Droid.Views
         private async void MyMapView_GeoViewTapped(Esri.ArcGISRuntime.Geometry.MapPoint mapLocation)
         {
             //get relative latitude and longitude
-            Esri.ArcGISRuntime.Geometry.Geometry myGeometry = Esri.ArcGISRuntime.Geometry.GeometryEngine.Project((Esri.ArcGISRuntime.Geometry.Geometry)mapLocation, Esri.ArcGISRuntime.Geometry.SpatialReferences.Wgs84);
+            Esri.ArcGISRuntime.Geometry.Geometry myGeometry = Esri.ArcGISRuntime.Geometry.GeometryEngine.Project(mapLocation, Esri.ArcGISRuntime.Geometry.SpatialReferences.Wgs84);
             // The tap point is stored in WGS84 so the callout text and the Continue check can use
             // latitude and longitude.
             _projectedLocation = myGeometry as MapPoint;
@@ -574,8 +567,8 @@ namespace DALRENEX.Droid.Views
                 if (harvest.SpeciesId == 101)
             {
                 operationalLayerId = "WhitetailDeerMU_shapefile_7694";
-                var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                var featureTable = featureCollection.Tables[0];
                 await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
 
                 _myMapView.Map.OperationalLayers.Remove(_myMapView.Map.OperationalLayers["PronghornMU_shapefile_5947"]);
@@ -585,8 +578,8 @@ namespace DALRENEX.Droid.Views
             else if (harvest.SpeciesId == 114)
             {
                 operationalLayerId = "PronghornMU_shapefile_5947";
-                    var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                    var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                    var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                    var featureTable = featureCollection.Tables[0];
                     await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
 
                     _myMapView.Map.OperationalLayers.Remove(_myMapView.Map.OperationalLayers["WhitetailDeerMU_shapefile_7694"]);
@@ -598,8 +591,8 @@ namespace DALRENEX.Droid.Views
             else if (harvest.SpeciesId == 110)
             {
                 operationalLayerId = "MuleDeerMU_shapefile_7262";
-                var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                    var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                    var featureTable = featureCollection.Tables[0];
                     await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
 
                     _myMapView.Map.OperationalLayers.Remove(_myMapView.Map.OperationalLayers["PronghornMU_shapefile_5947"]);
@@ -612,15 +605,15 @@ namespace DALRENEX.Droid.Views
                 if (harvest.SpeciesId == 101)
             {
                 operationalLayerId = "Whitetail_Deer MU_20180906_shapefile_2728";
-                var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                var featureTable = featureCollection.Tables[0];
                 await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
             }
             else if (harvest.SpeciesId == 114)
             {
                 operationalLayerId = "PronghornMU_shapefile_9826";
-                var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                var featureTable = featureCollection.Tables[0];
                 await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
 
 
@@ -629,8 +622,8 @@ namespace DALRENEX.Droid.Views
             else if (harvest.SpeciesId == 110)
             {
                 operationalLayerId = "MuleDeerMU_shapefile_6319";
-                var db = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
-                var featureTable = (db.Tables[0]) as FeatureCollectionTable;
+                var featureCollection = (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection;
+                var featureTable = featureCollection.Tables[0];
                 await featureTable.FeatureLayer.SelectFeaturesAsync(myParams, SelectionMode.New);
 
             }
@@ -644,29 +637,25 @@ namespace DALRENEX.Droid.Views
             managementUnit = null;
             // Holds every unit, because of the "1=1" selection above. Each one is tested for the
             // tap point.
-            var selectedFeaturesTask = await ((_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection.Tables[0] as FeatureCollectionTable).FeatureLayer.GetSelectedFeaturesAsync();
-            var _selectedFeatures = selectedFeaturesTask.GetEnumerator();
-            int featureCount = 0;
-            Esri.ArcGISRuntime.Symbology.SimpleLineSymbol lineSymbol = new Esri.ArcGISRuntime.Symbology.SimpleLineSymbol(Esri.ArcGISRuntime.Symbology.SimpleLineSymbolStyle.Solid, System.Drawing.Color.Red, 1);
-            Esri.ArcGISRuntime.Symbology.SimpleFillSymbol lineSymbol2 = new Esri.ArcGISRuntime.Symbology.SimpleFillSymbol(Esri.ArcGISRuntime.Symbology.SimpleFillSymbolStyle.Cross, System.Drawing.Color.Yellow, lineSymbol);
-            foreach (Esri.ArcGISRuntime.Data.Feature feat2 in selectedFeaturesTask)
+            var selectedFeatures = await (_myMapView.Map.OperationalLayers[operationalLayerId] as FeatureCollectionLayer).FeatureCollection.Tables[0].FeatureLayer.GetSelectedFeaturesAsync();
+            foreach (Esri.ArcGISRuntime.Data.Feature feature in selectedFeatures)
             {
 
                 // myGeometry is reprojected into each feature's reference before the test, then
                 // reused for the next feature.
-                myGeometry = Esri.ArcGISRuntime.Geometry.GeometryEngine.Project((Esri.ArcGISRuntime.Geometry.Geometry)myGeometry, feat2.Geometry.SpatialReference);
-                if (Esri.ArcGISRuntime.Geometry.GeometryEngine.Contains(feat2.Geometry, myGeometry))
+                myGeometry = Esri.ArcGISRuntime.Geometry.GeometryEngine.Project(myGeometry, feature.Geometry.SpatialReference);
+                if (Esri.ArcGISRuntime.Geometry.GeometryEngine.Contains(feature.Geometry, myGeometry))
                 {
                     //It does contain.
-                    Console.WriteLine("Inside this feature: Name is " + feat2.Attributes["UnitNumber"]?.ToString());
+                    Console.WriteLine("Inside this feature: Name is " + feature.Attributes["UnitNumber"]?.ToString());
                     inShadedArea = "";
-                    inShadedArea += "Management Unit " + (feat2.GetAttributeValue("UnitNumber")).ToString();
-                    managementUnit = (feat2.GetAttributeValue("UnitNumber")).ToString();
+                    inShadedArea += "Management Unit " + (feature.GetAttributeValue("UnitNumber")).ToString();
+                    managementUnit = (feature.GetAttributeValue("UnitNumber")).ToString();
 
                     //Let's color it.
-                    SimpleLineSymbol lineSymbol1 = new SimpleLineSymbol(SimpleLineSymbolStyle.Solid, System.Drawing.Color.DeepSkyBlue, 3);
-                    SimpleFillSymbol fillSymbol = new SimpleFillSymbol(SimpleFillSymbolStyle.Solid, System.Drawing.Color.Gray, lineSymbol1);
-                    Esri.ArcGISRuntime.UI.Graphic myPolygonGraphics = new Esri.ArcGISRuntime.UI.Graphic(feat2.Geometry as Geometry, fillSymbol);
+                    SimpleLineSymbol lineSymbol = new SimpleLineSymbol(SimpleLineSymbolStyle.Solid, System.Drawing.Color.DeepSkyBlue, 3);
+                    SimpleFillSymbol fillSymbol = new SimpleFillSymbol(SimpleFillSymbolStyle.Solid, System.Drawing.Color.Gray, lineSymbol);
+                    Esri.ArcGISRuntime.UI.Graphic myPolygonGraphics = new Esri.ArcGISRuntime.UI.Graphic(feature.Geometry, fillSymbol);
                     // Clearing first leaves only the most recent unit highlighted.
                     _graphicFeatureLayer.Graphics.Clear();
                     _graphicFeatureLayer.Graphics.Add(myPolygonGraphics);
@@ -674,16 +663,12 @@ namespace DALRENEX.Droid.Views
                     _graphicFeatureLayer.Opacity = .25;
                     Console.WriteLine("Colored!");
                     Console.WriteLine(" ");
-                    Esri.ArcGISRuntime.Geometry.Geometry geo3 = feat2.Geometry as Esri.ArcGISRuntime.Geometry.Geometry;
 
                     break;
                 }
-                featureCount++;
             }
 
             //Then, create the string that shows the results.
-            //Create a string of the latitude and longitude.
-            String myString = String.Format(CoordinateMapPage.GetLatText() + " {0:F3} " + CoordinateMapPage.GetLongText() + "{1:F3}", _projectedLocation.Y, _projectedLocation.X);
 
             // The callout shows the unit name, or the "not in the shaded region" text when no unit
             // contains the tap.
