@@ -38,7 +38,7 @@ namespace DALRENEX.Droid
                     Context.NotificationService);
 
             // From Android 8.0 (API 26) a notification that names no existing channel is dropped.
-            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.O)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 string NOTIFICATION_CHANNEL_ID = "hunt_harvest_notification";
                 notificationManager.CreateNotificationChannel(new NotificationChannel(NOTIFICATION_CHANNEL_ID,

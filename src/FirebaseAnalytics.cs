@@ -13,18 +13,15 @@ namespace DALRENEX.Droid
         public void SendEvent(string eventId)
         {
             // A null parameter set logs the event with a null Bundle, so no parameters are sent.
-            this.SendEvent(eventId, (IDictionary<string, string>)null);
+            this.SendEvent(eventId, null);
         }
 
         public void SendEvent(string eventId, string paramName, string value)
         {
-            string id = eventId;
-
             Dictionary<string, string> eventParameters = new Dictionary<string, string>();
             // Wraps the single pair in a dictionary. Add throws if paramName is null.
             eventParameters.Add(paramName, value);
-            Dictionary<string, string> parameters = eventParameters;
-            this.SendEvent(id, (IDictionary<string, string>)parameters);
+            this.SendEvent(eventId, eventParameters);
         }
 
         public void SendEvent(string eventId, IDictionary<string, string> parameters)
@@ -32,14 +29,14 @@ namespace DALRENEX.Droid
             Firebase.Analytics.FirebaseAnalytics instance = Firebase.Analytics.FirebaseAnalytics.GetInstance(Xamarin.Forms.Forms.Context);
             if (parameters == null)
             {
-                instance.LogEvent(eventId, (Bundle)null);
+                instance.LogEvent(eventId, null);
             }
             else 
             {
                 Bundle bundle = new Bundle();
                 // Every value is stored as a string, so numeric values never reach Firebase as
                 // numbers.
-                foreach (KeyValuePair<string, string> parameter in (IEnumerable<KeyValuePair<string, string>>)parameters)
+                foreach (KeyValuePair<string, string> parameter in parameters)
                     bundle.PutString(parameter.Key, parameter.Value);
                 instance.LogEvent(eventId, bundle);
             }

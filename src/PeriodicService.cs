@@ -36,7 +36,7 @@ namespace DALRENEX.Droid
                 classID = classId;
                 // Notification channels exist only from Android 8.0 (API 26), and the channel must
                 // be created before anything is posted to it.
-                if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.O)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     string NOTIFICATION_CHANNEL_ID = "hunt_harvest_periodic_service";
                     var notificationChannel = new NotificationChannel(NOTIFICATION_CHANNEL_ID,
