@@ -17,7 +17,7 @@ namespace DALRENEX.Droid
         /// Every notification is posted under this one id, so a new one replaces the previous one
         /// instead of stacking.
         /// </summary>
-        private static int REQUEST_CODE = 1001;
+        private static int NOTIFICATION_ID = 1001;
         public static void ShowNotification(Context context,
             string contentTitle, string contentText)
         {
@@ -46,7 +46,7 @@ namespace DALRENEX.Droid
                 builder.SetChannelId(NOTIFICATION_CHANNEL_ID);
             }
 
-            notificationManager.Notify(REQUEST_CODE, builder.Build());
+            notificationManager.Notify(NOTIFICATION_ID, builder.Build());
 
             // The dialog opens on whatever activity CrossCurrentActivity reports as current.
             DialogNotify(contentTitle, contentText);

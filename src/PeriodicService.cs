@@ -25,15 +25,15 @@ namespace DALRENEX.Droid
         /// Static, so it is shared by every instance. Nonzero means setup is already done. It is
         /// reset to 0 when the service stops itself.
         /// </summary>
-        private static int classID = 0;
+        private static int startedClassId = 0;
 
         public override void OnCreate()
         {
             base.OnCreate();
 
-            if (classID == 0)
+            if (startedClassId == 0)
             {
-                classID = classId;
+                startedClassId = classId;
                 // Notification channels exist only from Android 8.0 (API 26), and the channel must
                 // be created before anything is posted to it.
                 if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
@@ -92,7 +92,7 @@ namespace DALRENEX.Droid
 
                 if (ConsoleFramework.Instance.CountBadgeTotal() <= 0)
                 {
-                    classID = 0;
+                    startedClassId = 0;
                     StopSelf();
                     break;
                 }

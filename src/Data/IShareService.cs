@@ -41,7 +41,7 @@ namespace DALRENEX.Droid.Data
         {
             string imageType = "image/png";
 
-            var filepaths = new Android.Runtime.JavaList<IParcelable>();
+            var uris = new Android.Runtime.JavaList<IParcelable>();
             // ActionSendMultiple with a URI list is used even for one image. Null images are
             // skipped, so the list may be empty.
             Intent intent = new Intent(Intent.ActionSendMultiple);
@@ -71,7 +71,7 @@ namespace DALRENEX.Droid.Data
 
                 // Add the URI to the Intent.
 
-                filepaths.Add(uri);
+                uris.Add(uri);
 
             }
 
@@ -96,13 +96,13 @@ namespace DALRENEX.Droid.Data
                 Console.WriteLine();
                 // Add the URI to the Intent.
 
-                filepaths.Add(uri);
+                uris.Add(uri);
             }
 
 
             // Lets the receiving app read the content URIs in the stream list.
             intent.AddFlags(ActivityFlags.GrantReadUriPermission);
-            intent.PutParcelableArrayListExtra(Intent.ExtraStream, filepaths);
+            intent.PutParcelableArrayListExtra(Intent.ExtraStream, uris);
 
             Intent shareIntent = Intent.CreateChooser(intent, "Share with...");
             shareIntent.SetFlags(ActivityFlags.ClearTop);
@@ -121,7 +121,7 @@ namespace DALRENEX.Droid.Data
 
                 string imageType = "image/png";
 
-                var filepaths = new Android.Runtime.JavaList<IParcelable>();
+                var uris = new Android.Runtime.JavaList<IParcelable>();
                 Intent intent = new Intent(Intent.ActionSendMultiple);
                 intent.SetType(imageType);
 
@@ -139,12 +139,12 @@ namespace DALRENEX.Droid.Data
                      
                     // Add the URI to the Intent.
 
-                    filepaths.Add(uri);
+                    uris.Add(uri);
 
                 }
 
               
-                intent.PutParcelableArrayListExtra(Intent.ExtraStream, filepaths);
+                intent.PutParcelableArrayListExtra(Intent.ExtraStream, uris);
 
                 Intent shareIntent = Intent.CreateChooser(intent, "Share with...");
                 shareIntent.SetFlags(ActivityFlags.ClearTop);
