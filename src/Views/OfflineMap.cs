@@ -134,8 +134,6 @@ namespace DALRENEX.Droid.Views
 
                 try
                 {
-                    string Mapfile = Path.Combine(ConsoleFramework.Instance.GetOfflineMapDirectory(), OfflineMapPage.mapUnit.Name.Replace('/', ' ') + ".mmpk");
-
                     myMapPackage = await MobileMapPackage.OpenAsync(path);
 
 

@@ -33,8 +33,6 @@ namespace DALRENEX.Droid.Views
                 offlineMap = new OfflineMap(this.Context);
                 SetNativeControl(offlineMap);
             }
-            var oldElement = e.OldElement;
-            var newElement = e.NewElement;
         }
 
     }  
